@@ -50,10 +50,10 @@ static T Find<T>(string name) where T : Component =>
 // A UI button: calls that public method of a script in the loaded scene.
 static void Click(string method)
 {
-    var script = ((MonoBehaviour[])UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)))
-        .FirstOrDefault(s => s.GetType().GetMethod(method, Type.EmptyTypes) != null)
-        ?? throw new ArgumentException("no button calls " + method + " in this scene");
-    script.GetType().GetMethod(method, Type.EmptyTypes).Invoke(script, null);
+    var (script, call) = ((MonoBehaviour[])UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)))
+        .Select(s => (s, s.GetType().GetMethod(method, Type.EmptyTypes))).FirstOrDefault(found => found.Item2 != null);
+    if (call == null) throw new ArgumentException("no button calls " + method + " in this scene");
+    call.Invoke(script, null);
 }
 
 static void Show()

@@ -258,7 +258,8 @@ namespace UnityEngine
         /// <summary>Runs frames for that much frame time.</summary>
         public static void Run(float seconds)
         {
-            for (var i = 0; i < Math.Round(seconds / Time.deltaTime); i++) Frame();
+            var frames = Math.Round(seconds / Time.deltaTime);
+            for (var i = 0; i < frames; i++) Frame();
         }
     }
 
