@@ -78,7 +78,9 @@ public class NextLine : MonoBehaviour, IVirtualButtonEventHandler {
 
     public void continueToPasila () {
         //move onto next scene with button
-        StartCoroutine(LoadingScreen());
+        if (callOnce == false) {
+            StartCoroutine(LoadingScreen());
+        }
     }
 
     public void continueTalking() {
@@ -87,7 +89,7 @@ public class NextLine : MonoBehaviour, IVirtualButtonEventHandler {
 
     IEnumerator LoadingScreen (){
 
-        // This is set before the first yield, so further virtual-button presses do not start
+        // This is set before the first yield, so further presses of either button do not start
         // another load.
         callOnce = true;
 
