@@ -20,7 +20,8 @@ public class VoicePlayer : MonoBehaviour {
     Coroutine ScriptCoroutine;
 
     int LineNumber, LastLine;
-    string[] SubtitleScriptLines;
+    // Without a subtitle file, the voice plays under one empty subtitle.
+    string[] SubtitleScriptLines = { string.Empty };
     Text Subtitles;
     bool CRisRunning;
 	float speed = 1.5f;
