@@ -23,6 +23,11 @@ public class RotateCamera : MonoBehaviour {
     void Start () {
 		origRot = cam.transform.eulerAngles;
 		rotX = origRot.x;
+		// eulerAngles reads 0..360, so a pitch above the horizon (350) is taken as negative (-10)
+		// before the touch drag holds it within ±45 degrees.
+		if (rotX > 180f) {
+			rotX -= 360f;
+		}
 		rotY = origRot.y;
 
 		if (SystemInfo.deviceType== DeviceType.Handheld) {
