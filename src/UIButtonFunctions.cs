@@ -59,6 +59,7 @@ public class UIButtonFunctions : MonoBehaviour {
             Debug.Log("Opening Navi");
             NaviOpen = true;
             NavigationImage.gameObject.SetActive(true);
+            CloseMapPanel.SetActive(true);
         }
         else if(NaviOpen == false){
             NaviOpen = true;
@@ -78,6 +79,7 @@ public class UIButtonFunctions : MonoBehaviour {
         if(NaviOpen){
             NaviOpen = false;
             NavigationImage.gameObject.SetActive(false);
+            CloseMapPanel.SetActive(false);
 
             InvOpen = true;
             InventoryImage.gameObject.SetActive(true);
