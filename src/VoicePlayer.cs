@@ -55,6 +55,16 @@ public class VoicePlayer : MonoBehaviour {
         {
             audio.Stop();
         }
+        //and the subtitles of the other voice players, whose audio has just stopped
+        foreach (VoicePlayer player in FindObjectsOfType(typeof(VoicePlayer)))
+        {
+            if (player != this && player.CRisRunning)
+            {
+                player.StopAllCoroutines();
+                player.CRisRunning = false;
+                player.SubtitleTextObj.GetComponent<CanvasGroup>().alpha = 0;
+            }
+        }
         //check to see if coroutine is running
         if (CRisRunning){
             //stops the coroutine if its running
