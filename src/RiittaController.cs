@@ -69,8 +69,6 @@ public class RiittaController : MonoBehaviour {
     /// </summary>
     public void RiittaActions (string speechToText) {
 
-        bool riittaBool = true;
-        
         Debug.Log(speechToText);
         //if user talks to riitta
         if (speechToText.Contains("who are you") && whoareyou_audio.isPlaying == false)
@@ -126,7 +124,7 @@ public class RiittaController : MonoBehaviour {
         }
 
         //if all boolean values are true (all the animations have been played), the button to pasila shows
-        if (helloanimplayed == riittaBool && whoareanimplayed == riittaBool && yesanimplayed == riittaBool) {
+        if (helloanimplayed == true && whoareanimplayed == true && yesanimplayed == true) {
             Debug.Log("All animations have been played");
             // Once set, this flag is never cleared in this class.
             allanimplayed = true;
@@ -141,8 +139,6 @@ public class RiittaController : MonoBehaviour {
     public void RiittaHello () {
 
         // The buttons skip the isPlaying check, so pressing one again restarts its line.
-        bool riittaBool = true;
-        
         //set this value to true, so that the button to pasila will show
         helloanimplayed = true;
 
@@ -152,7 +148,7 @@ public class RiittaController : MonoBehaviour {
         anim.Play("Waving", -1, 0f);
         hello_audio.Play();
 
-        if (helloanimplayed == riittaBool && whoareanimplayed == riittaBool && yesanimplayed == riittaBool) {
+        if (helloanimplayed == true && whoareanimplayed == true && yesanimplayed == true) {
             Debug.Log("All animations have been played");
             allanimplayed = true;
         }
@@ -160,8 +156,6 @@ public class RiittaController : MonoBehaviour {
 
     //if riitta text = who are you?
     public void RiittaWhoAreYou () {
-        
-        bool riittaBool = true;
         
         whoareanimplayed = true;
 
@@ -171,7 +165,7 @@ public class RiittaController : MonoBehaviour {
         anim.Play("Talking", -1, 0f);
         whoareyou_audio.Play();
 
-        if (helloanimplayed == riittaBool && whoareanimplayed == riittaBool && yesanimplayed == riittaBool) {
+        if (helloanimplayed == true && whoareanimplayed == true && yesanimplayed == true) {
             Debug.Log("All animations have been played");
             allanimplayed = true;
         }
@@ -180,8 +174,6 @@ public class RiittaController : MonoBehaviour {
     //if riitta text = yesgo
     public void RiittaYesGo () {
 
-        bool riittaBool = true;
-        
         foreach (AudioSource audio in AllAudioSources) {
             audio.Stop();
         }
@@ -191,7 +183,7 @@ public class RiittaController : MonoBehaviour {
         anim.Play("Talking", -1, 0f);
         yesanimplayed = true;
 
-        if (helloanimplayed == riittaBool && whoareanimplayed == riittaBool && yesanimplayed == riittaBool) {
+        if (helloanimplayed == true && whoareanimplayed == true && yesanimplayed == true) {
             Debug.Log("All animations have been played");
             allanimplayed = true;
         }
