@@ -38,7 +38,7 @@ public class UIButtonFunctions : MonoBehaviour {
 
         //Database initialization
 
-        FirebaseEditorExtensions.SetEditorDatabaseUrl(Firebase.FirebaseApp.DefaultInstance, "https://your-database-placeholder.example/");
+        Firebase.FirebaseApp.DefaultInstance.SetEditorDatabaseUrl("https://your-database-placeholder.example/");
         DatabaseRef = FirebaseDatabase.DefaultInstance.RootReference;
 
         //for the Option Spesific Database
