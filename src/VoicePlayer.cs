@@ -34,7 +34,7 @@ public class VoicePlayer : MonoBehaviour {
 
             // Each newline starts a new subtitle. A trailing newline adds an empty last entry, and
             // "\r" stays on lines from CRLF files.
-            SubtitleScriptLines = (TextFile.text.Split('\n'));
+            SubtitleScriptLines = TextFile.text.Split('\n');
             // This is the index of the last entry, which the loop in SubtitleShow uses
             // inclusively.
             LastLine = SubtitleScriptLines.Length - 1;
